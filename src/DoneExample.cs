@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class DoneExample : MonoBehaviour
+{
+    public DoneExample()
+    {
+
+    }
+
+    /// <summary>
+    /// Takes no arguments, so it can be bound as a parameterless completion callback.
+    /// </summary>
+    public void CallWhenDone()
+    {
+        Debug.Log("Animation is done!");
+    }
+}

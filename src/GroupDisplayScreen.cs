@@ -1,0 +1,14 @@
+using UnityEngine;
+using com.ootii.Messages;
+using Facebook.Unity;
+using Newtonsoft.Json;
+
+public class GroupDisplayScreen : MonoBehaviour {
+    
+    /// <summary>
+    /// Requests the full group list every time this screen is enabled.
+    /// </summary>
+    public void OnEnable() {
+        SocketManager.instance.SendEvent(Events.GetAllGroups, null);
+    }
+}
