@@ -1,6 +1,4 @@
 using UnityEngine;
-using com.ootii.Messages;
-using Facebook.Unity;
 using Newtonsoft.Json;
 
 public class GroupDisplayScreen : MonoBehaviour {

@@ -50,9 +50,9 @@ public class PuzzleDataManager : MonoBehaviour
                         puzzle.Answers[i] = puzzle.Answers[i].ToLower();
 
                     for (int i = 0; i < puzzle.PuzzleTextList.Count; i++)
-                        puzzle.PuzzleTextList[i].Text.Replace("\n", @"\n");
-                    // Turns real line breaks into the two-character sequence backslash n.
-                    puzzle.Instruction = puzzle.Instruction.Replace("\n", @"\n");
+                        puzzle.PuzzleTextList[i].Text = puzzle.PuzzleTextList[i].Text.Replace(@"\n", "\n");
+                    // Turns the two-character sequence backslash n of the data into a line break.
+                    puzzle.Instruction = puzzle.Instruction.Replace(@"\n", "\n");
                 }
 			}
 		}

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using GARDEREL.Tech.Animation;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -154,115 +153,8 @@ public class PuzzleManager : MonoBehaviour
         // Here we reset the puzzle piece text.
         PuzzlePieceText.text = string.Empty;
 
-        // here we check if the puzzle has a image and it also checks if it's using the text as the main bulk.
-        if(PuzzleDataManager.instance.CurrentPuzzle.HasImage && PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList.Count > 0)
-        {
-            // this enables the small image gameobject
-            PuzzleImageSmall.gameObject.SetActive(true);
-
-            // this disables the main image gameObject
-            PuzzleImage.gameObject.SetActive(false);
-
-            // this checks if the puzzle piece uses the main image
-            if(PuzzleDataManager.instance.CurrentPuzzle.PuzzlePiecesUseMainImage)
-            {
-                // This path is built from the folder name and ImageID, so every piece of this
-                // puzzle shares the one main sprite. Resources.Load returns null when the path
-                // does not exist, and the image is then left with no sprite.
-                pieceImage = Resources.Load<Sprite>("Puzzles/" + PuzzleDataManager.instance.CurrentPuzzle.ImageResourceFolderName + "/" + PuzzleDataManager.instance.CurrentPuzzle.ImageID);
-
-                // Text-based puzzles show the image in the small slot so that the text has room
-                // beside it.
-                PuzzleImageSmall.sprite = pieceImage;
-            }
-
-            // this gets the puzzle piece image from the piece ID
-            else
-            {
-                // Here pieceID is read before the piece assignment further down. The sprite
-                // therefore comes from the previous call's pieceID, or from "-1" on the first
-                // call.
-                pieceImage = Resources.Load<Sprite>("Puzzles/" + PuzzleDataManager.instance.CurrentPuzzle.ImageResourceFolderName + "/" + pieceID);
-
-                // If the load failed, this assigns null.
-                PuzzleImageSmall.sprite = pieceImage;
-            }
-        }
-
-        // this checks if the puzzle has an image and it also checks if this is image based.
-        else if (PuzzleDataManager.instance.CurrentPuzzle.HasImage && PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList.Count == 0)
-        {
-            // this disables the small image gameObject.
-            PuzzleImageSmall.gameObject.SetActive(false);
-
-            // this enables the main image gameObject
-            PuzzleImage.gameObject.SetActive(true);
-
-            // this checks if the puzzle piece uses the main image
-            if (PuzzleDataManager.instance.CurrentPuzzle.PuzzlePiecesUseMainImage)
-            {
-                // Image-only puzzles, meaning those with no text entries, use the large image
-                // slot.
-                pieceImage = Resources.Load<Sprite>("Puzzles/" + PuzzleDataManager.instance.CurrentPuzzle.ImageResourceFolderName + "/" + PuzzleDataManager.instance.CurrentPuzzle.ImageID);
-
-                // A null sprite here leaves the large image blank while it stays active.
-                PuzzleImage.sprite = pieceImage;
-            }
-
-            // this gets the puzzle piece image from the piece ID
-            else
-            {
-                // This uses the same pieceID as above, read before it is updated for the current
-                // piece.
-                pieceImage = Resources.Load<Sprite>("Puzzles/" + PuzzleDataManager.instance.CurrentPuzzle.ImageResourceFolderName + "/" + pieceID);
-
-                // The sprite is replaced on every call, so nothing from the previous puzzle is
-                // kept.
-                PuzzleImage.sprite = pieceImage;
-            }
-        }
-
-        // this checks if the puzzle has an image and see if it variant image based.
-        else if (PuzzleDataManager.instance.CurrentPuzzle.HasImage && PuzzleDataManager.instance.CurrentPuzzle.PuzzleVariantsPlayerAmounts.Count > 0)
-        {
-            // this disables the small image gameObject.
-            PuzzleImageSmall.gameObject.SetActive(false);
-
-            // this enables the main image gameObject
-            PuzzleImage.gameObject.SetActive(true);
-
-            // this checks if the puzzle piece uses the main image
-            if (PuzzleDataManager.instance.CurrentPuzzle.PuzzlePiecesUseMainImage)
-            {
-                // This branch is only reached when PuzzleTextList is neither empty nor non-empty,
-                // which is impossible because the first two branches already cover both cases, so
-                // this code never runs.
-                pieceImage = Resources.Load<Sprite>("Puzzles/" + PuzzleDataManager.instance.CurrentPuzzle.ImageResourceFolderName + "/" + PuzzleDataManager.instance.CurrentPuzzle.ImageID);
-
-                // Same assignment as in the image-only branch.
-                PuzzleImage.sprite = pieceImage;
-            }
-
-            // this gets the puzzle piece image from the piece ID
-            else
-            {
-                // Same lookup by pieceID as above.
-                pieceImage = Resources.Load<Sprite>("Puzzles/" + PuzzleDataManager.instance.CurrentPuzzle.ImageResourceFolderName + "/" + pieceID);
-
-                // The large image is shown even when the load returned null.
-                PuzzleImage.sprite = pieceImage;
-            }
-        }
-
-        // otherwise we just disable the image.
-        else
-        {
-            // this disables the main image gameObject
-            PuzzleImage.gameObject.SetActive(false);
-
-            // this disables the small image gameObject.
-            PuzzleImageSmall.gameObject.SetActive(false);
-        }
+        // this starts with no piece, so a puzzle without pieces keeps pieceID on -1.
+        pieceID = -1;
 
         /// here we check if the puzzle has any puzzle pieces..
         if(PuzzleDataManager.instance.CurrentPuzzle.PuzzlePiecesVariants.Count + PuzzleDataManager.instance.CurrentPuzzle.UniquePuzzlePieceVariants.Count > 0)
@@ -373,6 +265,113 @@ public class PuzzleManager : MonoBehaviour
                 // throws.
                 AssignPiece(piece, regularPieces);
             }
+        }
+
+        // here we check if the puzzle has a image and it also checks if it's using the text as the main bulk.
+        if(PuzzleDataManager.instance.CurrentPuzzle.HasImage && PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList.Count > 0)
+        {
+            // this enables the small image gameobject
+            PuzzleImageSmall.gameObject.SetActive(true);
+
+            // this disables the main image gameObject
+            PuzzleImage.gameObject.SetActive(false);
+
+            // this checks if the puzzle piece uses the main image
+            if(PuzzleDataManager.instance.CurrentPuzzle.PuzzlePiecesUseMainImage)
+            {
+                // This path is built from the folder name and ImageID, so every piece of this
+                // puzzle shares the one main sprite. Resources.Load returns null when the path
+                // does not exist, and the image is then left with no sprite.
+                pieceImage = Resources.Load<Sprite>("Puzzles/" + PuzzleDataManager.instance.CurrentPuzzle.ImageResourceFolderName + "/" + PuzzleDataManager.instance.CurrentPuzzle.ImageID);
+
+                // Text-based puzzles show the image in the small slot so that the text has room
+                // beside it.
+                PuzzleImageSmall.sprite = pieceImage;
+            }
+
+            // this gets the puzzle piece image from the piece ID
+            else
+            {
+                // pieceID has been set for this piece above, so the sprite is this piece's.
+                pieceImage = Resources.Load<Sprite>("Puzzles/" + PuzzleDataManager.instance.CurrentPuzzle.ImageResourceFolderName + "/" + pieceID);
+
+                // If the load failed, this assigns null.
+                PuzzleImageSmall.sprite = pieceImage;
+            }
+        }
+
+        // this checks if the puzzle has an image and it also checks if this is image based.
+        else if (PuzzleDataManager.instance.CurrentPuzzle.HasImage && PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList.Count == 0)
+        {
+            // this disables the small image gameObject.
+            PuzzleImageSmall.gameObject.SetActive(false);
+
+            // this enables the main image gameObject
+            PuzzleImage.gameObject.SetActive(true);
+
+            // this checks if the puzzle piece uses the main image
+            if (PuzzleDataManager.instance.CurrentPuzzle.PuzzlePiecesUseMainImage)
+            {
+                // Image-only puzzles, meaning those with no text entries, use the large image
+                // slot.
+                pieceImage = Resources.Load<Sprite>("Puzzles/" + PuzzleDataManager.instance.CurrentPuzzle.ImageResourceFolderName + "/" + PuzzleDataManager.instance.CurrentPuzzle.ImageID);
+
+                // A null sprite here leaves the large image blank while it stays active.
+                PuzzleImage.sprite = pieceImage;
+            }
+
+            // this gets the puzzle piece image from the piece ID
+            else
+            {
+                // This uses the same pieceID as above, set for the current piece.
+                pieceImage = Resources.Load<Sprite>("Puzzles/" + PuzzleDataManager.instance.CurrentPuzzle.ImageResourceFolderName + "/" + pieceID);
+
+                // The sprite is replaced on every call, so nothing from the previous puzzle is
+                // kept.
+                PuzzleImage.sprite = pieceImage;
+            }
+        }
+
+        // this checks if the puzzle has an image and see if it variant image based.
+        else if (PuzzleDataManager.instance.CurrentPuzzle.HasImage && PuzzleDataManager.instance.CurrentPuzzle.PuzzleVariantsPlayerAmounts.Count > 0)
+        {
+            // this disables the small image gameObject.
+            PuzzleImageSmall.gameObject.SetActive(false);
+
+            // this enables the main image gameObject
+            PuzzleImage.gameObject.SetActive(true);
+
+            // this checks if the puzzle piece uses the main image
+            if (PuzzleDataManager.instance.CurrentPuzzle.PuzzlePiecesUseMainImage)
+            {
+                // This branch is only reached when PuzzleTextList is neither empty nor non-empty,
+                // which is impossible because the first two branches already cover both cases, so
+                // this code never runs.
+                pieceImage = Resources.Load<Sprite>("Puzzles/" + PuzzleDataManager.instance.CurrentPuzzle.ImageResourceFolderName + "/" + PuzzleDataManager.instance.CurrentPuzzle.ImageID);
+
+                // Same assignment as in the image-only branch.
+                PuzzleImage.sprite = pieceImage;
+            }
+
+            // this gets the puzzle piece image from the piece ID
+            else
+            {
+                // Same lookup by pieceID as above.
+                pieceImage = Resources.Load<Sprite>("Puzzles/" + PuzzleDataManager.instance.CurrentPuzzle.ImageResourceFolderName + "/" + pieceID);
+
+                // The large image is shown even when the load returned null.
+                PuzzleImage.sprite = pieceImage;
+            }
+        }
+
+        // otherwise we just disable the image.
+        else
+        {
+            // this disables the main image gameObject
+            PuzzleImage.gameObject.SetActive(false);
+
+            // this disables the small image gameObject.
+            PuzzleImageSmall.gameObject.SetActive(false);
         }
 
         // this sets the title of the puzzle.
@@ -530,8 +529,7 @@ public class PuzzleManager : MonoBehaviour
                     // the sets the text of the piece text to the variant piece text.
                     PuzzlePieceText.text = variant.Text;
 
-                    // pieceID is only set on an ID match. If no ID matches, it keeps its value
-                    // from an earlier puzzle.
+                    // pieceID is only set on an ID match. If no ID matches, it stays -1.
                     pieceID = variant.ID;
                 }
             }

@@ -1,5 +1,4 @@
 using System;
-using DG.Tweening.Core;
 using UnityEngine;
 
 namespace DG.Tweening

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using NaughtyAttributes;
 
 namespace GARDEREL.Tech.ScreenControl
 {

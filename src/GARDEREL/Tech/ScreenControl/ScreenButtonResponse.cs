@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using NaughtyAttributes;
 using GARDEREL.Utility.GeneralUtility;
 
 namespace GARDEREL.Tech.ScreenControl

@@ -1,10 +1,8 @@
 using GARDEREL.Utility.Customisation;
-using gw.standard.unity;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;

@@ -1,5 +1,4 @@
 using System;
-using GARDEREL.Utility.GeneratorUtility;
 using UnityEngine;
 namespace GARDEREL.Utility.Customisation
 {
@@ -198,7 +197,7 @@ namespace GARDEREL.Utility.Customisation
                     // per update.
                     if (refocusUpdate && i == _allGARDERELImages.Length - 1)
                     {
-                        comp.UpdateValue(GetModelUsingKey(comp.Key), refocus: true, onRefocusEnded: () =>
+                        comp.UpdateValue(GetModelUsingKey(comp.Key), refocusUpdate: true, callback: () =>
                         {
                         });
                     }

@@ -1,4 +1,3 @@
-using GARDEREL.Utility.GeneratorUtility;
 using UnityEngine;
 
 namespace GARDEREL.Utility.Customisation

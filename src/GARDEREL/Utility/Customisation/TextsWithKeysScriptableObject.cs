@@ -1,5 +1,4 @@
 using System;
-using GARDEREL.Utility.GeneratorUtility;
 using UnityEngine;
 namespace GARDEREL.Utility.Customisation
 {
@@ -197,7 +196,7 @@ namespace GARDEREL.Utility.Customisation
                     // The refocus request goes only to the last cached element.
                     if (refocusUpdate && i == _allGARDERELTexts.Length - 1)
                     {
-                        comp.UpdateValue(GetModelUsingKey(comp.Key), refocus: true, onRefocusEnded: () =>
+                        comp.UpdateValue(GetModelUsingKey(comp.Key), refocusUpdate: true, callback: () =>
                         {
                         });
                     }

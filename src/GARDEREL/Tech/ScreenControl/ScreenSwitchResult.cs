@@ -1,0 +1,12 @@
+namespace GARDEREL.Tech.ScreenControl {
+
+    /// <summary>
+    /// The outcome of a requested screen switch.
+    /// </summary>
+    public enum ScreenSwitchResult {
+        noChange,
+        blocked,
+        passed
+    }
+
+}
