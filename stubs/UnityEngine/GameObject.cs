@@ -108,20 +108,21 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
-            Collect(found, includeInactive);
+            Collect(found, includeInactive, true);
             return found.ToArray();
         }
 
-        void Collect<T>(List<T> found, bool includeInactive)
+        // this object is searched as it is; below it, an object set inactive hides itself and its children.
+        void Collect<T>(List<T> found, bool includeInactive, bool start)
         {
-            if (!includeInactive && !activeInHierarchy)
+            if (!includeInactive && !start && !activeSelf)
             {
                 return;
             }
             found.AddRange(components.OfType<T>());
             foreach (Transform child in transform.children)
             {
-                child.gameObject.Collect(found, includeInactive);
+                child.gameObject.Collect(found, includeInactive, false);
             }
         }
 
