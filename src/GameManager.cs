@@ -171,6 +171,8 @@ public class GameManager : MonoBehaviour
         else if (!ReasonField.isFocused && reasonFocussed)
         {
             reasonFocussed = false;
+            // The typed reason becomes the choice, so HandleClickSendReason sends it.
+            chosenReason = ReasonField.text;
         }
     }
 

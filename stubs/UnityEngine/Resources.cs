@@ -1,11 +1,10 @@
 // Stand-in for Unity's UnityEngine.Resources, AssetBundle, Sprite and Font (plain; only the members this
-// project calls). Assets are files: a .png is a Sprite, a .json an asset in the contract's JSON form.
+// project calls). Assets are files: a .png is a Sprite, a .json an asset whose "$type" names its class.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
@@ -65,13 +64,8 @@ namespace UnityEngine
             {
                 return new Sprite { name = name };
             }
-            var asset = (ScriptableObject)Activator.CreateInstance(type, true);
             data.Remove("$type");
-            JsonSerializer.Create(JsonUtility.Settings).Populate(data.CreateReader(), asset);
-            asset.name = name;
-            Serializer.Fill(asset);
-            StubEngine.Call(asset, "OnEnable");
-            return asset;
+            return ScriptableObject.Make(type, data.ToString(), name);
         }
     }
 
