@@ -346,7 +346,7 @@ public class ContentManager : MonoBehaviour {
 
 	ContentObject GetCachedObject(List<ContentObject> cachedAssets, ContentObject asset) {
 		for( int i = 0; i < cachedAssets.Count; i++ ) {
-			if( cachedAssets[i].Equals(asset) ) {
+			if( cachedAssets[i].name == asset.name ) {
 				return cachedAssets[i];
 			}
 		}
