@@ -382,6 +382,7 @@ public class PuzzleManager : MonoBehaviour
 
         // this resets the puzzle text
         PuzzleText.text = string.Empty;
+        PuzzleTextSmall.text = string.Empty;
 
         // this checks if the piece ID is equal to -1. This will then be true if the puzzle doesn't have any puzzle pieces.
         if(pieceID == -1)
@@ -432,8 +433,8 @@ public class PuzzleManager : MonoBehaviour
                 }
             }
 
-            // this checks if this puzzle has random instructions and if the puzzle text is still empty.
-            if (PuzzleText.text.Equals(string.Empty) && PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList.Count > 0)
+            // this checks if this puzzle has random instructions and if the puzzle text it uses is still empty.
+            if ((PuzzleDataManager.instance.CurrentPuzzle.HasImage ? PuzzleTextSmall : PuzzleText).text.Equals(string.Empty) && PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList.Count > 0)
             {
                 // this is the list with all the text IDs that matching the pieces.
                 List<int> randomMatchingIDs = new List<int>();
