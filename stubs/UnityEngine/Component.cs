@@ -69,11 +69,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled
-        {
-            get { return live; }
-        }
     }
 
     public class MonoBehaviour : Behaviour

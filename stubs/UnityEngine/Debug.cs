@@ -20,17 +20,17 @@ namespace UnityEngine
 
         public static void Log(object message)
         {
-            Write(message, LogType.Log, new StackTrace(1, true).ToString());
+            Write(message, LogType.Log, new StackTrace(1, false).ToString());
         }
 
         public static void LogWarning(object message)
         {
-            Write(message, LogType.Warning, new StackTrace(1, true).ToString());
+            Write(message, LogType.Warning, new StackTrace(1, false).ToString());
         }
 
         public static void LogError(object message)
         {
-            Write(message, LogType.Error, new StackTrace(1, true).ToString());
+            Write(message, LogType.Error, new StackTrace(1, false).ToString());
         }
 
         public static void LogException(Exception exception)

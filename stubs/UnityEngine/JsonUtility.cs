@@ -24,9 +24,11 @@ namespace UnityEngine
             return (T)FromJson(json, typeof(T));
         }
 
+        // this makes the object, reads its fields from json and fills the rest, as Unity does.
         public static object FromJson(string json, Type type)
         {
-            object result = JsonConvert.DeserializeObject(json, type, Settings);
+            object result = Activator.CreateInstance(type, true);
+            JsonConvert.PopulateObject(json, result, Settings);
             Serializer.Fill(result);
             return result;
         }

@@ -7,15 +7,14 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject
         {
-            return (T)CreateInstance(typeof(T));
+            return (T)Make(typeof(T), "{}", "");
         }
 
-        // this makes the object with its serializable fields filled, then runs its OnEnable.
-        public static ScriptableObject CreateInstance(Type type)
+        // this makes the object with its fields read from json and the others filled, then runs its OnEnable.
+        internal static ScriptableObject Make(Type type, string json, string name)
         {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            so.name = "";
-            Serializer.Fill(so);
+            var so = (ScriptableObject)JsonUtility.FromJson(json, type);
+            so.name = name;
             StubEngine.Call(so, "OnEnable");
             return so;
         }

@@ -22,7 +22,7 @@ namespace UnityEngine
                 for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 {
                     list.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => !f.IsInitOnly && !f.IsNotSerialized && IsSerializable(f.FieldType)
+                        .Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && IsSerializable(f.FieldType)
                             && (f.IsPublic || f.IsDefined(typeof(SerializeField)))));
                 }
                 fields = fieldCache[type] = list.ToArray();

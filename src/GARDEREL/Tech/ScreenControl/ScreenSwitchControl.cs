@@ -183,8 +183,8 @@ namespace GARDEREL.Tech.ScreenControl {
         }
 
         public ScreenSwitchResult ForceCloseAllScreens() {
-            // Passes the live stack list, which CleanList may edit while it is checked.
-            return CloseScreens(NavigationStack.Stack, true);
+            // Passes a copy of the stack, since updating the stack edits it while it is checked.
+            return CloseScreens(new List<ScreenBase>(NavigationStack.Stack), true);
         }
 
         public ScreenSwitchResult ForceCloseAllScreens(List<int> layers) {
