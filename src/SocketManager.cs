@@ -148,7 +148,7 @@ public class SocketManager : MonoBehaviour
         switch (name)
         {
             case "GetGameState":
-                string state = Text(reply, "state");
+                string state = Text(reply.GetField("state"));
 
                 // this is the answer to the host that wants to create a lobby.
                 if (GameManager.instance.isCreatingLobby)
@@ -169,7 +169,7 @@ public class SocketManager : MonoBehaviour
                 JSONObject locations = reply.GetField("locations");
                 string[] locationNames = new string[locations.Count];
                 for (int i = 0; i < locations.Count; i++)
-                    locationNames[i] = locations[i].ToString().Replace("\"", string.Empty);
+                    locationNames[i] = Text(locations[i]);
                 GameManager.instance.SetLocationButtons(locationNames);
                 break;
 
@@ -177,7 +177,7 @@ public class SocketManager : MonoBehaviour
                 JSONObject reasons = reply.GetField("reasons");
                 List<string> reasonNames = new List<string>();
                 for (int i = 0; i < reasons.Count; i++)
-                    reasonNames.Add(reasons[i].ToString().Replace("\"", string.Empty));
+                    reasonNames.Add(Text(reasons[i]));
                 GameManager.instance.SetReasonButtons(reasonNames);
                 break;
 
@@ -187,7 +187,7 @@ public class SocketManager : MonoBehaviour
                 break;
 
             case "GetHostStats":
-                string host = Text(reply, "host");
+                string host = Text(reply.GetField("host"));
                 UserManager.instance.user.SetHostname(host);
                 GameManager.instance.SetParticipateInfo(host);
                 break;
@@ -202,12 +202,12 @@ public class SocketManager : MonoBehaviour
 
             case "ReadyPlayer":
                 if (UserManager.instance.user.host)
-                    GameManager.instance.UpdateLobbyInfo(Text(reply, "userName"));
+                    GameManager.instance.UpdateLobbyInfo(Text(reply.GetField("userName")));
                 break;
 
             case "StartGame":
-                GameManager.instance.GroupPlayerAmount = int.Parse(Text(reply, "playerAmount"));
-                GameManager.instance.SetTimer(Text(reply, "startTime"), int.Parse(Text(reply, "duration")));
+                GameManager.instance.GroupPlayerAmount = int.Parse(Text(reply.GetField("playerAmount")));
+                GameManager.instance.SetTimer(Text(reply.GetField("startTime")), int.Parse(Text(reply.GetField("duration"))));
 
                 // this lets the host draw the first puzzle.
                 if (UserManager.instance.user.host)
@@ -215,13 +215,13 @@ public class SocketManager : MonoBehaviour
                 break;
 
             case "SetPuzzleID":
-                PuzzleDataManager.instance.SetPuzzle(Text(reply, "catId"), Text(reply, "puzzleId"));
-                PuzzleManager.instance.SetPuzzlePiece(int.Parse(Text(reply, "piece")), int.Parse(Text(reply, "playerAmount")));
+                PuzzleDataManager.instance.SetPuzzle(Text(reply.GetField("catId")), Text(reply.GetField("puzzleId")));
+                PuzzleManager.instance.SetPuzzlePiece(int.Parse(Text(reply.GetField("piece"))), int.Parse(Text(reply.GetField("playerAmount"))));
                 ScreenManager.instance.OpenGame();
                 break;
 
             case "SendAnswerValidation":
-                PuzzleManager.instance.GetResult(bool.Parse(Text(reply, "answer")));
+                PuzzleManager.instance.GetResult(bool.Parse(Text(reply.GetField("answer"))));
                 break;
 
             case "NoPuzzles":
@@ -239,10 +239,10 @@ public class SocketManager : MonoBehaviour
     }
 
     /// <summary>
-    /// this reads a field of a reply as text, without the quotes that json strings keep.
+    /// this reads a value of a reply as text, without the quotes that json strings keep.
     /// </summary>
-    private static string Text(JSONObject reply, string field)
+    private static string Text(JSONObject value)
     {
-        return reply.GetField(field).ToString().Replace("\"", string.Empty);
+        return value.ToString().Replace("\"", string.Empty);
     }
 }
