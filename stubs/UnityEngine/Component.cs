@@ -78,15 +78,5 @@ namespace UnityEngine
         {
             return StubEngine.StartCoroutine(this, routine);
         }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            StubEngine.StopCoroutine(routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            StubEngine.StopCoroutines(this);
-        }
     }
 }

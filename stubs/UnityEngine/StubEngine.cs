@@ -334,14 +334,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine c in routines.Where(r => r.owner == (object)owner).ToArray())
-            {
-                StopCoroutine(c);
-            }
-        }
-
         // this resumes the routines whose wait is over: the end-of-frame ones, or all others.
         static void RunRoutines(bool endOfFrame)
         {
