@@ -64,26 +64,20 @@ public static class HostScenes
         Root.AddComponent<ScreenSwitchControl>();
         Root.AddComponent<ScreenOpenOnStart>();
 
-        // this makes a screen for each screen and dialog of the ScreenManager; dialogs are on layer 1.
+        // the singletons come first, as the script execution order puts them.
         GameObject managers = new GameObject("Managers");
         managers.SetActive(false);
-        foreach (FieldInfo field in typeof(ScreenManager).GetFields())
-        {
-            if (field.FieldType == typeof(ScreenBase))
-                AddScreen(field.Name, field.Name.Contains("Dialog") || field.Name.Contains("Conformation") ? 1 : 0);
-        }
-
-        // the singletons come first, as the script execution order puts them.
-        UserManager users = managers.AddComponent<UserManager>();
-        SocketManager socket = managers.AddComponent<SocketManager>();
-        socket.url = ServerUrl;
+        managers.AddComponent<UserManager>();
+        managers.AddComponent<SocketManager>().url = ServerUrl;
         ScreenManager screens = managers.AddComponent<ScreenManager>();
+
+        // this makes a screen for each screen and dialog of the ScreenManager; dialogs are on layer 1.
         foreach (FieldInfo field in typeof(ScreenManager).GetFields())
         {
             if (field.FieldType == typeof(ScreenBase))
-                field.SetValue(screens, Screens[field.Name]);
+                field.SetValue(screens, AddScreen(field.Name, field.Name.Contains("Dialog") || field.Name.Contains("Conformation") ? 1 : 0));
         }
-        PuzzleDataManager puzzleData = managers.AddComponent<PuzzleDataManager>();
+        managers.AddComponent<PuzzleDataManager>();
         PuzzleManager puzzles = managers.AddComponent<PuzzleManager>();
         TutorialManager tutorial = managers.AddComponent<TutorialManager>();
         for (int i = 1; i <= 3; i++)
