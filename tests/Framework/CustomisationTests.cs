@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using GARDEREL.Utility.Customisation;
 using UnityEngine;
@@ -58,15 +59,19 @@ namespace Tests.Framework
             Assert.Equal(Color.white, local.color);
             Assert.Equal(Blue, missing.color);
 
-            // once the asset knows its users, a saved change reaches every user of that key at once
+            // a saved change reaches every user of that key at once
             GARDEREL_Image user = Make<GARDEREL_Image>(i => i.Key = "menu.logo");
-            images.ValuesGotChanged();
             saver.color = Blue;
             saver.SaveCurrentValue();
             Assert.Equal(Blue, user.color);
             Assert.Equal(Color.white, local.color);
 
-            // the default entry cannot be overwritten, and a group that is missing stores nothing
+            // the default entry cannot be overwritten, and a group that is missing stores nothing;
+            // each asset warns under its own label
+            var warnings = new List<string>();
+            Application.LogCallback record = (condition, stackTrace, type) => warnings.Add(condition.Split(" ||")[0]);
+            Application.logMessageReceived += record;
+            Make<GARDEREL_Text>(t => t.Key = TextsWithKeysScriptableObject.TEXT_PLACEHOLDER_KEY).SaveCurrentValue();
             GARDEREL_Image other = Make<GARDEREL_Image>(i => i.Key = ImagesWithKeysScriptableObject.IMAGE_PLACEHOLDER_KEY);
             other.color = Blue;
             other.SaveCurrentValue();
@@ -74,7 +79,9 @@ namespace Tests.Framework
             images.CurrentGroup = "Missing";
             saver.Key = "menu.other";
             saver.SaveCurrentValue();
+            Application.logMessageReceived -= record;
             images.CurrentGroup = ImagesWithKeysScriptableObject.FIRST_GROUP_NAME;
+            Assert.Equal(new[] { "TEXTS KEYS", "IMAGES KEYS", "IMAGES KEYS" }, warnings);
             Assert.Null(images.GetModelUsingKey("menu.other"));
         }
     }

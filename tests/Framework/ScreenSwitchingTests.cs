@@ -88,6 +88,7 @@ namespace Tests.Framework
             a.LockedClosing = true;
             Assert.Equal(ScreenSwitchResult.blocked, b.Open());
             Assert.Equal(ScreenSwitchResult.blocked, a.Close());
+            Assert.Equal(ScreenSwitchResult.blocked, control.CheckCloseScreen(a));
 
             Assert.True(a.IsOpen);
             Assert.False(b.IsOpen);
@@ -102,6 +103,8 @@ namespace Tests.Framework
             ScreenBase b = AddScreen(control, "B", 0);
             ScreenBase dialog = AddScreen(control, "Dialog", 1);
             LayerBlocker blocker = Child("Blocker", control).AddComponent<LayerBlocker>();
+            // a linker checked after the blocker answers true; the blocker's vote still counts
+            AddScreen(control, "Popup", 2).gameObject.AddComponent<ScreenLinker>().LinkToLayer = 2;
             Activate(control);
 
             blocker.Blocked = 1;
@@ -263,6 +266,13 @@ namespace Tests.Framework
             Frames(20);
             Assert.False(screen.gameObject.activeSelf);
             Assert.Equal(0f, group.alpha);
+
+            // opened and closed in one frame, it finishes the close at once
+            screen.Open();
+            screen.Close();
+            Frames(1);
+            Assert.False(screen.gameObject.activeSelf);
+            Assert.True(fade.NextButton.interactable);
         }
     }
 }

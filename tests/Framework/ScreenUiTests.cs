@@ -89,6 +89,7 @@ namespace Tests.Framework
             open.Target = dialog;
             var next = Nav(first, NavigationType.next);
             var back = Nav(second, NavigationType.previous);
+            var globalBack = Nav(second, NavigationType.previous, PreviousNavigationType.global);
             var dialogBack = Nav(dialog, NavigationType.previous, PreviousNavigationType.targetLayer);
             var close = Nav(dialog, NavigationType.close);
             Activate(control);
@@ -108,6 +109,11 @@ namespace Tests.Framework
             Assert.True(first.IsOpen && !second.IsOpen && dialog.IsOpen);
             Click(close);
             Assert.False(dialog.IsOpen);
+
+            // global previous goes back to the entry before the open screen, on any layer
+            Click(next);
+            Click(globalBack);
+            Assert.True(first.IsOpen && !second.IsOpen);
         }
 
         [Fact]

@@ -85,10 +85,11 @@ namespace Tests.Framework
             Sound found = hidden.AddComponent<Sound>();
             Assert.Same(found, Singleton.Get<Sound>());
 
-            Singleton.Singletons.Clear();
-            StubEngine.ClearWorld();
+            // a destroyed one is looked up again, and made anew when asked
+            UnityEngine.Object.Destroy(root);
+            Frames(1);
             Sound made = Singleton.Get<Sound>(true);
-            Assert.NotNull(made);
+            Assert.True(made != null);
             Assert.Same(made, Singleton.Get<Sound>());
 
             Sound other = new GameObject("Sound 2").AddComponent<Sound>();

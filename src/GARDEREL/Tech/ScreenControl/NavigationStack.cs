@@ -44,9 +44,10 @@ namespace GARDEREL.Tech.ScreenControl
 
             if(Stack.Count >= 2){
                 int layer = from == null ? -1 : from.Layer;
-                // If from is not in the stack, IndexOf gives -1 and start becomes -2, so the
-                // result is null.
-                int start = from == null ? Stack.Count - 1 : Stack.IndexOf(from) - 1;
+                // Without from, the search starts below the newest entry, the screen open now. If
+                // from is not in the stack, IndexOf gives -1 and start becomes -2, so the result is
+                // null.
+                int start = from == null ? Stack.Count - 2 : Stack.IndexOf(from) - 1;
                 int target = -1;
 
                 for(int t = start; t >= 0; t--){

@@ -68,11 +68,12 @@ namespace GARDEREL.Tech.ScreenControl {
 		
 		protected override void StartClose(int direction){
 			targetAlpha = 0;
-			if(alpha == targetAlpha){
-				CompleteClose();
-			}
 			if(NextButton){
 				NextButton.interactable = false;
+			}
+			// Update skips when alpha already equals the target, so the close finishes here.
+			if(alpha == targetAlpha){
+				FinishClose();
 			}
 		}
 

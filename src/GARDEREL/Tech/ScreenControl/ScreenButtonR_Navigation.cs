@@ -49,8 +49,8 @@ namespace GARDEREL.Tech.ScreenControl
                         break;
 
                         case PreviousNavigationType.global:{
-                            // The null cast picks the ScreenBase overload: the most recent history
-                            // entry on any layer.
+                            // The null cast picks the ScreenBase overload: the history entry before
+                            // the newest, on any layer.
                             Screen.SwitchControl.OpenPreviousScreen((ScreenBase)null);
                         }
                         break;

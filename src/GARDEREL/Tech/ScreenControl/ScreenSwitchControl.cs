@@ -83,6 +83,10 @@ namespace GARDEREL.Tech.ScreenControl {
                 return ScreenSwitchResult.noChange;
             }
 
+            if (open == null) {
+                open = new List<ScreenBase>();
+            }
+
             if (close == null) {
                 close = new List<ScreenBase>();
             }

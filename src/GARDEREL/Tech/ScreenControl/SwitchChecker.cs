@@ -14,7 +14,7 @@ namespace GARDEREL.Tech.ScreenControl
         }
         /// <summary>
         /// The default handlers always return true, so invocation needs no null check. With several
-        /// subscribers, only the last handler's return value counts.
+        /// subscribers, every handler votes and any false blocks the switch.
         /// </summary>
         private ScreenSwitchDelegate _onScreenSwitchCheck = delegate(List<ScreenBase> o, List<ScreenBase> c, List<ScreenBase> s){
             return true;
@@ -80,7 +80,10 @@ namespace GARDEREL.Tech.ScreenControl
             while (!completed) {
                 int openStart = syncOpen.Count;
                 int closeStart = syncClose.Count;
-                bool switching = _onScreenSwitchCheck(syncOpen, syncClose, stack);
+                bool switching = true;
+                foreach(ScreenSwitchDelegate check in _onScreenSwitchCheck.GetInvocationList()){
+                    switching &= check(syncOpen, syncClose, stack);
+                }
                 if(!switching){
                     return false;
                 }
@@ -122,8 +125,10 @@ namespace GARDEREL.Tech.ScreenControl
                 startIndex = endIndex;
                 endIndex = layers.Count;
                 for(int i = startIndex; i < layers.Count; i++){
-                    if(!_onScreenLayerSwitchCheck(layers[i], open, close, stack)){
-                        switching = false;
+                    foreach(ScreenSwitchLayerDelegate check in _onScreenLayerSwitchCheck.GetInvocationList()){
+                        if(!check(layers[i], open, close, stack)){
+                            switching = false;
+                        }
                     }
                 }
                 // The counts are not refreshed, so after one change layers are re-gathered every

@@ -132,7 +132,7 @@ namespace GARDEREL.Utility.Customisation
                 }
                 if (!entered)
                 {
-                    Debug.LogWarning($"TEXTS KEYS || The current Group does not have an entry, group: {{ {CurrentGroup} }}");
+                    Debug.LogWarning($"IMAGES KEYS || The current Group does not have an entry, group: {{ {CurrentGroup} }}");
                 }
             }
         }
@@ -218,7 +218,6 @@ namespace GARDEREL.Utility.Customisation
             if (_allGARDERELImages == null || _allGARDERELImages.Length == 0)
             {
                 LoadAllComponents();
-                return;
             }
             var entry = GetModelUsingKey(key);
             for (int i = 0; i < _allGARDERELImages.Length; i++)

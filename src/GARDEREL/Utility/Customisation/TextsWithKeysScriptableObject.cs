@@ -68,7 +68,7 @@ namespace GARDEREL.Utility.Customisation
         {
             if (model.Key.Equals(TEXT_PLACEHOLDER_KEY))
             {
-                Debug.LogWarning("IMAGES KEYS || Cannot overwrite default value");
+                Debug.LogWarning("TEXTS KEYS || Cannot overwrite default value");
                 return;
             }
             if (GroupTextsWithKeys == null || GroupTextsWithKeys.Length == 0 ||
@@ -218,7 +218,6 @@ namespace GARDEREL.Utility.Customisation
             if (_allGARDERELTexts == null || _allGARDERELTexts.Length == 0)
             {
                 LoadAllComponents();
-                return;
             }
             var entry = GetModelUsingKey(key);
             for (int i = 0; i < _allGARDERELTexts.Length; i++)

@@ -21,11 +21,11 @@ namespace GARDEREL.Utility.Singleton.Old {
 		
 		/// <summary>
 		/// Checks the cache, then active objects, then inactive ones under root objects, and
-		/// creates one only when asked; a miss is not cached.
+		/// creates one only when asked; a miss is not cached, and a destroyed entry is looked up again.
 		/// </summary>
 		public static T Get<T>(bool create) where T : MonoBehaviour, ISingleton{
 			System.Type t = typeof(T);
-			if(Singletons.ContainsKey(t)){
+			if(Singletons.ContainsKey(t) && (T)Singletons[t] != null){
 				return (T)Singletons[t];
 			} else {
 				T singleInstance = GameObject.FindObjectOfType<T>();
@@ -43,7 +43,7 @@ namespace GARDEREL.Utility.Singleton.Old {
 				if(singleInstance == null){
 					if(create) singleInstance = new GameObject(typeof(T).Name).AddComponent<T>();
 				}
-				if(singleInstance != null) Singletons.Add(t, singleInstance);
+				if(singleInstance != null) Singletons[t] = singleInstance;
 				return singleInstance;
 			}
 		}
