@@ -113,8 +113,8 @@ public static class HostScenes
         keyboard.RectToMove = Child(location, "Panel").AddComponent<RectTransform>();
         keyboard.RectToMove.sizeDelta = new Vector2(Screen.width, Screen.height);
         keyboard.canvas = Root.GetComponent<RectTransform>();
-        keyboard.Background = Child(location, "Background", false);
-        keyboard.Fade = Child(location, "Fade", false);
+        keyboard.Background = Child(location, "Background", false).AddComponent<Image>().gameObject;
+        keyboard.Fade = Child(location, "Fade", false).AddComponent<Image>().gameObject;
 
         // the member's lobby.
         GameObject lobby = Screens["LobbyScreen"].gameObject;

@@ -26,6 +26,7 @@ public class HostSession
 
     private readonly TextWriter output;
     private int reportedUrls;
+    private int reportedScreenshots;
 
     /// <summary>
     /// this points the app at the server and the data folder and loads scene 0.
@@ -37,6 +38,7 @@ public class HostSession
         Application.persistentDataPath = dataFolder;
         Application.dataPath = FindSourceFolder();
         Application.OpenedURLs.Clear();
+        ScreenCapture.SavedPaths.Clear();
         Application.QuitRequested = false;
         HostScenes.Install(serverUrl);
         SceneManager.LoadScene(0);
@@ -66,6 +68,8 @@ public class HostSession
         StubEngine.RunFrame(FrameStep);
         while (reportedUrls < Application.OpenedURLs.Count)
             output.WriteLine("Application.OpenURL " + Application.OpenedURLs[reportedUrls++]);
+        while (reportedScreenshots < ScreenCapture.SavedPaths.Count)
+            output.WriteLine("ScreenCapture.CaptureScreenshot " + ScreenCapture.SavedPaths[reportedScreenshots++]);
         if (Application.QuitRequested && !QuitRequested)
         {
             QuitRequested = true;
@@ -116,6 +120,22 @@ public class HostSession
                 break;
             case "show":
                 Show();
+                break;
+            case "swipe":
+                // this is a touch across half the screen's width at mid height: it begins in one frame and ends in the next.
+                float from = Screen.width * (parts[1] == "left" ? 0.75f : 0.25f);
+                Input.touches = new[] { new Touch { position = new Vector2(from, Screen.height / 2), phase = TouchPhase.Began } };
+                Frame();
+                Input.touches = new[] { new Touch { position = new Vector2(Screen.width - from, Screen.height / 2), phase = TouchPhase.Ended } };
+                Frame();
+                break;
+            case "key":
+                Input.PressKey(Enum.Parse<KeyCode>(parts[1]));
+                Frame();
+                break;
+            case "keyboard":
+                AndroidJavaObject.KeyboardHeight = int.Parse(parts[1]);
+                Frame();
                 break;
             case "quit":
                 return false;
@@ -177,7 +197,7 @@ public class HostSession
     }
 
     /// <summary>
-    /// this prints the open screens and dialogs, then the texts, images and buttons that can be seen.
+    /// this prints the open screens and dialogs, then the texts, images and buttons that can be seen, then each web view.
     /// </summary>
     private void Show()
     {
@@ -194,6 +214,9 @@ public class HostSession
             else if (component is Button button)
                 output.WriteLine("button " + path + (button.interactable ? "" : " (not interactable)"));
         }
+        // this lists the web views of hidden screens too: a native web view is drawn over the app by its own visibility.
+        foreach (WebViewObject webView in HostScenes.Root.GetComponentsInChildren<WebViewObject>(true))
+            output.WriteLine("webview " + PathOf(webView.transform) + ": " + webView.Url + " margins " + string.Join(" ", webView.Margins) + (webView.Visible ? " visible" : " hidden"));
     }
 
     private static string PathOf(Transform transform)

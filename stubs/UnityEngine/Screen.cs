@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Screen, SleepTimeout, Camera, ScreenCapture and TextMesh (plain;
 // only the members this project calls). There is no display: sizes are set by the host's part.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -30,6 +31,9 @@ namespace UnityEngine
         private static readonly byte[] blankPng = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");
 
+        // this keeps the paths of the screenshots written, for the host to read.
+        public static List<string> SavedPaths { get; } = new List<string>();
+
         public static void CaptureScreenshot(string filename)
         {
             string dir = Path.GetDirectoryName(filename);
@@ -38,6 +42,7 @@ namespace UnityEngine
                 Directory.CreateDirectory(dir);
             }
             File.WriteAllBytes(filename, blankPng);
+            SavedPaths.Add(filename);
         }
     }
 
