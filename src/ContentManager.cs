@@ -90,7 +90,6 @@ public class ContentManager : MonoBehaviour {
 		UnityWebRequest request = UnityWebRequest.GetAssetBundle(uri, version, 0);
 		yield return request.Send();
 
-		// On a failed request the callback is not invoked, so the pending count stays above zero.
 		if( request.error != null ) {
 			Debug.LogError(request.error);
 		}else {
@@ -104,10 +103,11 @@ public class ContentManager : MonoBehaviour {
 					LoadLooksBundle(bundle, callback);
 					break;
 			}
-			// LoadLooksBundle does not call the callback itself, so this is the single decrement
-			// for a bundle.
-			callback();
 		}
+		request.Dispose();
+		// Called on success and failure alike, so a failed bundle still counts as finished;
+		// LoadLooksBundle does not call it itself, so this is the single decrement for a bundle.
+		callback();
 	}
 
 	IEnumerator GetImageFromServer( string filename, string folder, string extension, uint version, Action callback ) {
@@ -166,11 +166,13 @@ public class ContentManager : MonoBehaviour {
 				Debug.LogError("Cannot connect to server: " + www.error);
 			}else {
 
-				string pathToSave = string.Format("{0}{1}/{2}.json", Application.persistentDataPath, folder, filename);
+				// The folder ends in a separator, as in the URL above, or is empty.
+				string pathToSave = string.Format("{0}/{1}{2}.json", Application.persistentDataPath, folder, filename);
 				if( !IsInsidePersistentData(pathToSave) ) {
 					Debug.LogError("Invalid JSON path: " + pathToSave);
 				}else {
 					Debug.Log("Path to save JSON: " + pathToSave);
+					Directory.CreateDirectory(Path.GetDirectoryName(pathToSave));
 					File.WriteAllText(pathToSave, www.downloadHandler.text);
 				}
 			}
@@ -229,7 +231,8 @@ public class ContentManager : MonoBehaviour {
 
 		data = JsonConvert.DeserializeObject<ContentData>(jsonString);
 		client = GetClientData();
-        ContentVersion versionData = GetContentDataForVersion();
+        // Without an entry for this app version there is nothing to download.
+        ContentVersion versionData = GetContentDataForVersion() ?? new ContentVersion { assets = new List<ContentObject>() };
         DateTime thisDay = System.DateTime.Now;
 		// compare date of cachedData with latest/ version data from JSON
 
@@ -245,6 +248,9 @@ public class ContentManager : MonoBehaviour {
 					// is absent from the cache.
 					var assets = new List<ContentObject>(versionData.assets);
 					var cachedAssets = new List<ContentObject>(cachedData.assets);
+					// One count is held while the downloads start, so the count reaches zero, and
+					// completes, also when nothing needs fetching.
+					amountOfAssetsStillToLoad++;
 					for( int i = 0; i < assets.Count; i++ ) {
 						ContentObject cachedAsset = GetCachedObject(cachedAssets ,assets[i] );
 						if( cachedAsset != null ) {
@@ -260,6 +266,7 @@ public class ContentManager : MonoBehaviour {
 							amountOfAssetsStillToLoad++;
 						}
 					}
+					LoadedAssetCallback();
 
 				}else {
 					// date and version number are equal
@@ -281,15 +288,19 @@ public class ContentManager : MonoBehaviour {
 		// no cached data found, first try or install
 		Debug.Log("No cached data found");
 		var assets = new List<ContentObject>(version.assets);
+		// Held while the downloads start, as in Processjson.
+		amountOfAssetsStillToLoad++;
 		for( int i = 0; i < assets.Count; i++ ) {
 			StartLoadingFile(assets[i]);
 			amountOfAssetsStillToLoad++;
 		} 
+		LoadedAssetCallback();
 	}
 
 	void StartLoadingFile(ContentObject asset ) {
 		Debug.Log("StartLoadingFile: " + asset.name + " " + asset.folder + " " + asset.type);
-		// Types other than assetbundle, jpg, png and json start no download.
+		// Types other than assetbundle, jpg, png and json start no download, so the count that
+		// the caller adds for them is taken back here.
 		switch( asset.type ) {
 			case "assetbundle":
 				StartCoroutine(GetAssetBundleFromServer(asset.name, asset.folder, asset.version, LoadedAssetCallback));
@@ -299,6 +310,9 @@ public class ContentManager : MonoBehaviour {
 				break;
 			case "json":
 				StartCoroutine(GetJSONFileFromServer(asset.name, asset.folder, asset.version, LoadedAssetCallback));
+				break;
+			default:
+				amountOfAssetsStillToLoad--;
 				break;
 		}
 	}

@@ -15,11 +15,11 @@ public class DropDownManager : MonoBehaviour {
 		// is showing. The open flag stops each swap from repeating every frame.
 		if (transform.childCount == 3 && open) {
 			open = false;
-			DropDownArrow.transform.rotation = new Quaternion(0, 0, 0, DropDownArrow.transform.rotation.w);
+			DropDownArrow.transform.rotation = Quaternion.Euler(0, 0, 0);
 			DropDownBox.sprite = ClosedSprite;
 		} else if (transform.childCount == 4 && !open) {
 			open = true;
-			DropDownArrow.transform.rotation = new Quaternion(180, 0, 0, DropDownArrow.transform.rotation.w);
+			DropDownArrow.transform.rotation = Quaternion.Euler(180, 0, 0);
 			DropDownBox.sprite = OpenSprite;
 		}
 	}

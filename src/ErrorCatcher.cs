@@ -11,7 +11,7 @@ public class ErrorCatcher : MonoBehaviour {
 
     /// <summary>
     /// Runs for every log message from Start until OnDisable. Only errors and exceptions are logged
-    /// again, this time with their stack trace.
+    /// again, this time with their stack trace, while this handler is off, so it doesn't see its own.
     /// </summary>
     void LogCallback(string condition, string stackTrace, LogType type) {
         if (DebugText != null) {
@@ -19,7 +19,9 @@ public class ErrorCatcher : MonoBehaviour {
         }
 
         if (type == LogType.Exception || type == LogType.Error) {
+            Application.logMessageReceived -= LogCallback;
             Debug.LogError(" Type: " + type + " condition: " + condition + "\nstacktrace: " + stackTrace);
+            Application.logMessageReceived += LogCallback;
         }
     }
 

@@ -302,6 +302,9 @@ public class GameManager : MonoBehaviour
         GameStartButton.SetActive(true);
         SocketManager.instance.SendEvent(Events.CreateLobby, data);
 
+        // The buttons were all unselected above, so the choice goes with them.
+        chosenLocation = string.Empty;
+
         ScreenManager.instance.CloseLocationScreen();
     }
 
@@ -592,6 +595,8 @@ public class GameManager : MonoBehaviour
     {
         // The indexer throws KeyNotFoundException if the name never arrived through SetLobbyInfo.
         GameObject gameObject = joinedUsers[username];
+        // A repeated ready event for the same user finds the row ready already and is not counted.
+        bool wasReady = gameObject.GetComponentInChildren<Image>().sprite == ReadySprite;
 
         gameObject.GetComponentInChildren<Image>().sprite = ReadySprite;
         gameObject.GetComponentInChildren<Text>().color = ReadyTextColor;
@@ -599,8 +604,8 @@ public class GameManager : MonoBehaviour
         gameObject.GetComponentInChildren<Text>().text = username;
         gameObject.GetComponentInChildren<Text>().font = ReadyFont;
 
-        // Incremented per call; a repeated ready event for the same user is counted again.
-        readyPlayers++;
+        if (!wasReady)
+            readyPlayers++;
         PlayersReady.text = readyPlayers + " / " + totalPlayers + " spelers zijn klaar";
     }
 

@@ -89,6 +89,9 @@ public class KeyboardUIMover : MonoBehaviour {
 
 			using(AndroidJavaObject rect = new AndroidJavaObject("android.graphics.Rect")) {
 				view.Call("getWindowVisibleDisplayFrame", rect);
+				view.Dispose();
+				unityPlayer.Dispose();
+				activity.Dispose();
 				return Screen.height - rect.Call<int>("height");
 			}
 		}

@@ -34,9 +34,13 @@ public class PuzzleDataManager : MonoBehaviour
 
 	public void LoadPuzzleData()
 	{
-		StreamReader file = new StreamReader(Application.persistentDataPath + "/puzzleData_gfheu.json");
-		string res = file.ReadToEnd();
-		file.Close();
+		string res = null;
+		if(File.Exists(Application.persistentDataPath + "/puzzleData_gfheu.json"))
+		{
+			StreamReader file = new StreamReader(Application.persistentDataPath + "/puzzleData_gfheu.json");
+			res = file.ReadToEnd();
+			file.Close();
+		}
 
 		if(res != null)
 		{
@@ -201,14 +205,21 @@ public class PuzzleDataManager : MonoBehaviour
 	{
 		if(useFirstForce)
 		{
-			int index = 0;
+			int index = -1;
 			for(int i = 0; i < dataCopy.PuzzleCategories.Count; i++)
 			{
-				if(data.PuzzleCategories[i].CategoryID.Equals(forceFirstCategorie))
+				if(dataCopy.PuzzleCategories[i].CategoryID.Equals(forceFirstCategorie))
 				{
 					index = i;
 					break;
 				}
+			}
+
+			// Once the forced category has left the copy, categories are drawn at random.
+			if(index == -1)
+			{
+				useFirstForce = false;
+				return null;
 			}
 
 			PuzzleCategory _cat = dataCopy.PuzzleCategories[index];
@@ -222,7 +233,7 @@ public class PuzzleDataManager : MonoBehaviour
                 dataCopy.PuzzleCategories.Remove(_cat);
             }
 
-			if(dataCopy.PuzzleCategories[index].PuzzledataList.Count == 0)
+			if(_cat.PuzzledataList.Count == 0)
 			{
 				useFirstForce = false;
 				return null;
@@ -237,7 +248,7 @@ public class PuzzleDataManager : MonoBehaviour
 			
 			if(cat.CategoryID.Equals(LastCategorie) && dataCopy.PuzzleCategories.Count > 1)
 			{
-				GetCategory();
+				return GetCategory();
 			}
 			else
 			{

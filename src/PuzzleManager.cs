@@ -177,8 +177,8 @@ public class PuzzleManager : MonoBehaviour
                 // otherwise this will check if the player amount that is inside the variant minimum player is bigger then the current variant Player amount minus one
                 else if (PuzzleDataManager.instance.CurrentPuzzle.PuzzleVariantsPlayerAmounts[i] > playerAmount)
                 {
-                    // this sets the correct amount to the previous index because we've already looped throug it.
-                    correctPlayerAmount = PuzzleDataManager.instance.CurrentPuzzle.PuzzleVariantsPlayerAmounts[i - 1];
+                    // this sets the correct amount to the previous index because we've already looped throug it, or to the first amount when there is none before it.
+                    correctPlayerAmount = PuzzleDataManager.instance.CurrentPuzzle.PuzzleVariantsPlayerAmounts[i > 0 ? i - 1 : 0];
 
                     // this breaks out of the loop because we don't need to keep looping.
                     break;
@@ -242,6 +242,9 @@ public class PuzzleManager : MonoBehaviour
                         {
                             // the sets the text of the piece text to the variant piece text.
                             PuzzlePieceText.text = variant.Text;
+
+                            // this sets the piece ID, so the image and text below are this piece's.
+                            pieceID = variant.ID;
                         }
                     }
                 }
@@ -626,6 +629,9 @@ public class PuzzleManager : MonoBehaviour
                 // this sets the instruction text
                 InstructionText.text = PuzzleDataManager.instance.CurrentPuzzle.Instruction;
 
+                // this stops the timer, so it can't expire behind the dialog.
+                GameManager.instance.timer.StopTimer();
+
                 // this opens the instruction dialog
                 ScreenManager.instance.OpenInstructionDialog();
             }
@@ -663,6 +669,9 @@ public class PuzzleManager : MonoBehaviour
         {
             // this sets the instruction text
             InstructionText.text = PuzzleDataManager.instance.CurrentPuzzle.Instruction;
+
+            // this stops the timer, so it can't expire behind the dialog.
+            GameManager.instance.timer.StopTimer();
 
             // this opens the instruction dialog
             ScreenManager.instance.OpenInstructionDialog();

@@ -14,6 +14,9 @@ public class SampleWebView : MonoBehaviour
 
     WebViewObject webViewObject;
 
+    // this is the show that SetVisible(true) started and that is still waiting, if any.
+    Coroutine showing;
+
 	/// <summary>
 	/// Creates the web view under Panel, fits it to the panel's screen rectangle, keeps it hidden
 	/// and loads Url.
@@ -95,6 +98,7 @@ public class SampleWebView : MonoBehaviour
 					var www = new WWW(src);
 					yield return www;
 					result = www.bytes;
+					www.Dispose();
 				}
 				else
 				{
@@ -115,11 +119,13 @@ public class SampleWebView : MonoBehaviour
     {
         if(visibility)
         {
-           // Shown after half a second; hiding is immediate.
-           StartCoroutine(WaitForVisibility(0.5f, true));
+           // Shown after half a second; hiding is immediate and drops a show still waiting.
+           showing = StartCoroutine(WaitForVisibility(0.5f, true));
         }
         else
         {
+            if(showing != null)
+                StopCoroutine(showing);
             webViewObject.SetVisibility(visibility);
         }
     }

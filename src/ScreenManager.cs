@@ -602,6 +602,10 @@ public class ScreenManager : MonoBehaviour
     /// </summary>
     public void CloseCurrentOpenDialog()
     {
+        // this does nothing when no dialog is open any more, so its button isn't pressed again.
+        if (CurrentOpenDialog == null || !CurrentOpenDialog.IsOpen)
+            return;
+
         // this closes the current open dialog.
         CurrentOpenDialog.Close();
 

@@ -12,7 +12,6 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
 
         static string streamingPath;
-        static bool raising;
 
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-stub-data");
 
@@ -50,22 +49,10 @@ namespace UnityEngine
             QuitRequested = true;
         }
 
-        // this tells the handlers of a log message; what they log themselves is not passed round again.
+        // this tells the handlers of a log message; what they log themselves is passed round too.
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            if (raising)
-            {
-                return;
-            }
-            raising = true;
-            try
-            {
-                logMessageReceived?.Invoke(condition, stackTrace, type);
-            }
-            finally
-            {
-                raising = false;
-            }
+            logMessageReceived?.Invoke(condition, stackTrace, type);
         }
     }
 }

@@ -78,5 +78,10 @@ namespace UnityEngine
         {
             return StubEngine.StartCoroutine(this, routine);
         }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            StubEngine.StopCoroutine(routine);
+        }
     }
 }

@@ -141,6 +141,15 @@ namespace UnityEngine
 
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
+        // this turns z degrees about z, then x about x, then y about y.
+        public static Quaternion Euler(float x, float y, float z)
+        {
+            double h = Mathf.PI / 360f;
+            double cx = Math.Cos(x * h), sx = Math.Sin(x * h), cy = Math.Cos(y * h), sy = Math.Sin(y * h), cz = Math.Cos(z * h), sz = Math.Sin(z * h);
+            return new Quaternion((float)(sx * cy * cz + cx * sy * sz), (float)(cx * sy * cz - sx * cy * sz),
+                (float)(cx * cy * sz - sx * sy * cz), (float)(cx * cy * cz + sx * sy * sz));
+        }
+
         // this lerps the components (taking the short way) and normalises the result.
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {

@@ -86,6 +86,11 @@ namespace UnityEngine
         public byte[] bytes => fetch.Result.data;
 
         public string text => WebFetch.Text(bytes);
+
+        // this holds no native resources.
+        public void Dispose()
+        {
+        }
     }
 }
 

@@ -58,6 +58,24 @@ namespace Tests.App
             Assert.True(File.Exists(Path.Combine(dataFolder, "puzzleData_gfheu.json")));
             Assert.False(Directory.Exists(Path.Combine(dataFolder, "images")));
             Assert.Empty(ContentManager.instance.assetBundles);
+
+            // with every asset up to date nothing is downloaded, and the load is done all the same
+            Cache("2000-01-01", "[{\"name\":\"puzzleData_gfheu\",\"version\":1},{\"name\":\"logo\",\"version\":1},{\"name\":\"lookbundle\",\"version\":1}]");
+            Assert.Equal(1, Load(server.Url + "/", "GARDEREL"));
+        }
+
+        [Fact]
+        public void AFailedBundleStillCountsAJsonLandsInItsFolderAndAnUnknownVersionLoadsNothing()
+        {
+            string site = Path.Combine(dataFolder, "site"), app = Path.Combine(dataFolder, "app");
+            Directory.CreateDirectory(Path.Combine(site, "data"));
+            File.WriteAllText(Path.Combine(site, "data", "p.json"), "{}");
+            File.WriteAllText(Path.Combine(site, "assetbundledata.json"), "{\"clients\":[{\"clientName\":\"X\",\"versions\":[{\"versionNumber\":\"1.0\",\"assets\":["
+                + "{\"name\":\"p\",\"type\":\"json\",\"folder\":\"data/\"},{\"name\":\"gone\",\"type\":\"assetbundle\",\"folder\":\"\"}]},{\"versionNumber\":\"0.9\",\"assets\":[]}]},"
+                + "{\"clientName\":\"Y\",\"versions\":[{\"versionNumber\":\"0.9\",\"assets\":[]}]}]}");
+            Assert.Equal(1, Load("file://" + site + "/", "X", app));
+            Assert.True(File.Exists(Path.Combine(app, "data", "p.json")));
+            Assert.Equal(1, Load("file://" + site + "/", "Y", app));
         }
 
         [Fact]

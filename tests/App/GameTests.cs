@@ -143,6 +143,7 @@ namespace Tests.App
             string dialog = puzzle.Instruction == "" ? "CorrectAnswerDialog" : "InstructionDialog";
             Run("type PuzzleManager.AnswerField " + puzzle.Answers[0].ToUpper(), "call PuzzleManager.SendAnswer");
             WaitUntil(() => IsOpen(dialog));
+            Assert.False(GameManager.instance.timer.timerActive);
             if (puzzle.Instruction == "")
                 Assert.Equal("'" + puzzle.Answers[0] + "' is het goede antwoord!", Puzzles.AnswerDialogText.text);
             else

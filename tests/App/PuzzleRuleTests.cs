@@ -70,6 +70,13 @@ namespace Tests.App
             Assert.Equal("Jij bent de spion! Doe alsof je het woord kent.", Puzzles.PuzzlePieceText.text);
             Deal("sw_spion", 2, 3);
             Assert.Equal("Het woord is: Fiets", Puzzles.PuzzlePieceText.text);
+
+            // a unique piece shows its own image
+            PuzzleData puzzle = new PuzzleData { HasImage = true, ImageResourceFolderName = "Plattegrond", PuzzleVariantsPlayerAmounts = { 2 } };
+            puzzle.UniquePuzzlePieceVariants.Add(Pieces(2, "spion", "spion 2"));
+            Data.CurrentPuzzle = puzzle;
+            Puzzles.SetPuzzlePiece(1, 2);
+            Assert.Equal("1", Puzzles.PuzzleImage.sprite.name);
         }
 
         [Fact]
@@ -86,6 +93,38 @@ namespace Tests.App
             // the third player wraps round to the variant's first piece
             Puzzles.SetPuzzlePiece(2, 3);
             Assert.Equal("twee-0", Puzzles.PuzzlePieceText.text);
+
+            // fewer players than the first variant take the first variant
+            Puzzles.SetPuzzlePiece(1, 1);
+            Assert.Equal("twee-1", Puzzles.PuzzlePieceText.text);
+        }
+
+        [Fact]
+        public void TheForcedCategoryComesFirstWhereverItStandsThenNoCategoryTwiceInARow()
+        {
+            StartApp();
+            string Category(string id, params string[] names) => "{\"CategoryID\":\"" + id + "\",\"PuzzledataList\":[" + string.Join(",", names.Select(n => "{\"Name\":\"" + n + "\"}")) + "]}";
+            string file = System.IO.Path.Combine(dataFolder, "puzzleData_gfheu.json");
+            System.IO.File.WriteAllText(file, "{\"PuzzleCategories\":[" + Category("A", "a1", "a2") + "," + Category("B", "b1", "b2") + "," + Category("FirstForce", "f") + "]}");
+            Data.LoadPuzzleData();
+            Data.CreateCopy();
+            Assert.Equal("FirstForce", Data.GetCategory().CategoryID);
+
+            Data.PlayAllForceFirstPuzzles = true;
+            Data.Reset();
+            Data.CreateCopy();
+            List<string> drawn = new List<string>();
+            for (int i = 0; i < 3; i++)
+            {
+                Data.GetRandomPuzzle();
+                drawn.Add(Data.CurrentPuzzle.Name);
+            }
+            Assert.Equal("f", drawn[0]);
+            Assert.NotEqual(drawn[1][0], drawn[2][0]);
+
+            // without the file the loaded data stays
+            System.IO.File.Delete(file);
+            Data.LoadPuzzleData();
         }
 
         [Fact]

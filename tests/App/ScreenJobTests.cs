@@ -163,11 +163,11 @@ namespace Tests.App
             Run("call GameManager.OpenWebsiteURL");
             Assert.Contains("Application.OpenURL https://www.example.com/", output.ToString());
 
-            bool pressed = false;
-            HostScenes.Screens["UserInfoDialog"].GetComponent<BtnInvoker>().BtnToInvoke.onClick.AddListener(() => pressed = true);
-            Run("call ScreenManager.OpenUserInfoDialog", "call ScreenManager.CloseCurrentOpenDialog");
+            int pressed = 0;
+            HostScenes.Screens["UserInfoDialog"].GetComponent<BtnInvoker>().BtnToInvoke.onClick.AddListener(() => pressed++);
+            Run("call ScreenManager.CloseCurrentOpenDialog", "call ScreenManager.OpenUserInfoDialog", "call ScreenManager.CloseCurrentOpenDialog", "call ScreenManager.CloseCurrentOpenDialog");
             Assert.False(IsOpen("UserInfoDialog"));
-            Assert.True(pressed);
+            Assert.Equal(1, pressed);
         }
 
         [Fact]
@@ -214,11 +214,11 @@ namespace Tests.App
             GameObject list = new GameObject("List");
             list.transform.SetParent(dropDown.transform);
             host.Frame();
-            Assert.Equal(180, dropDown.DropDownArrow.transform.rotation.x);
+            Assert.True(dropDown.DropDownArrow.transform.rotation == new Quaternion(1, 0, 0, 0));
             Assert.Same(dropDown.OpenSprite, dropDown.DropDownBox.sprite);
             Object.Destroy(list);
             host.Wait(0.1f);
-            Assert.Equal(0, dropDown.DropDownArrow.transform.rotation.x);
+            Assert.True(dropDown.DropDownArrow.transform.rotation == Quaternion.identity);
             Assert.Same(dropDown.ClosedSprite, dropDown.DropDownBox.sprite);
         }
 
@@ -236,11 +236,10 @@ namespace Tests.App
             Application.logMessageReceived += record;
             Debug.Log("hello");
             Debug.LogError("boom");
-            // it logs an error again with its stack trace (a log raised inside a log handler is not passed round, so call it as Unity does).
-            typeof(ErrorCatcher).GetMethod("LogCallback", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(catcher, new object[] { "bad", "TRACE", LogType.Exception });
             Application.logMessageReceived -= record;
-            Assert.Contains(" Type: Log condition: hello Type: Error condition: boom", catcher.DebugText.text);
-            Assert.Equal(new[] { "hello", "boom", " Type: Exception condition: bad\nstacktrace: TRACE" }, logged);
+            Assert.EndsWith(" Type: Log condition: hello Type: Error condition: boom", catcher.DebugText.text);
+            Assert.Equal(new[] { "hello", "boom" }, logged.Where(l => !l.StartsWith(" Type: ")));
+            Assert.Single(logged, l => l.StartsWith(" Type: Error condition: boom\nstacktrace: "));
 
             // Screenshotter saves beside a (temporary) Assets folder on P.
             PuzzleDataManager.instance.CurrentPuzzle.Name = "Shot";
