@@ -20,6 +20,20 @@ namespace Tests.Framework
             }
         }
 
+        // this animator ends its open after two frames and its close after three, as a tween would.
+        class Slow : ScreenAnimator
+        {
+            int open, close;
+            protected override void StartOpen(int direction) => open = 2;
+            protected override void StartClose(int direction) => close = 3;
+
+            void Update()
+            {
+                if (--open == 0) CompleteOpen();
+                if (--close == 0) FinishClose();
+            }
+        }
+
         [Fact]
         public void OpeningAScreenClosesTheOtherOnItsLayerOnly()
         {
@@ -236,6 +250,65 @@ namespace Tests.Framework
             Assert.Equal(ScreenState.open, a.State);
             Assert.Equal(1f, a.GetComponent<CanvasGroup>().alpha);
             Assert.Equal(ScreenState.open, dialog.State);
+        }
+
+        [Fact]
+        public void CloseDuringAnOpenStillHidesTheScreen()
+        {
+            ScreenSwitchControl control = Canvas();
+            ScreenBase a = AddScreen(control, "A", 0);
+            a.gameObject.AddComponent<Slow>();
+            Activate(control);
+
+            a.Open();
+            Frames(1);
+            a.Close();
+            Frames(4);
+
+            Assert.Equal(ScreenState.closed, a.State);
+            Assert.False(a.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void NewSwitchTakesOverFromEveryRunningSwitch()
+        {
+            ScreenSwitchControl control = Canvas();
+            ScreenBase x = AddScreen(control, "X", 0);
+            ScreenBase z = AddScreen(control, "Z", 1);
+            ScreenBase w = AddScreen(control, "W", 2);
+            foreach (ScreenBase s in new[] { x, z, w }) s.gameObject.AddComponent<ScreenA_Fade>();
+            Activate(control);
+            control.OpenScreen(z, true);
+            x.Open();
+            control.SwitchScreens(new List<ScreenBase> { w }, new List<ScreenBase> { z });
+
+            // this ends the first switch, and takes Z from the second, which goes on to open W
+            control.SwitchScreens(new List<ScreenBase> { z }, new List<ScreenBase> { x });
+            Frames(40);
+
+            Assert.True(z.State == ScreenState.open && w.State == ScreenState.open);
+            Assert.False(x.IsOpen);
+        }
+
+        [Fact]
+        public void SwitchLosingItsOpensCompletesOnceItsClosesEnd()
+        {
+            ScreenSwitchControl control = Canvas();
+            ScreenBase a = AddScreen(control, "A", 0);
+            ScreenBase b = AddScreen(control, "B", 1);
+            a.gameObject.AddComponent<ScreenA_Fade>();
+            Activate(control);
+            control.OpenScreen(a, true);
+            int completed = 0;
+            var switching = new Transition(new List<ScreenBase> { b }, new List<ScreenBase> { a }, 1, t => completed++);
+            switching.StartTransition();
+
+            // a new switch takes B while A still fades out
+            switching.CheckTransitionConflicts(null, new List<ScreenBase> { b });
+            Assert.Equal(0, completed);
+            Frames(30);
+            Assert.Equal(1, completed);
+            Assert.False(b.IsOpen);
         }
 
         [Fact]

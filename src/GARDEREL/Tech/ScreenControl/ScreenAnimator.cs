@@ -55,6 +55,8 @@ namespace GARDEREL.Tech.ScreenControl
         }
 
         public void OnScreenClose(int direction){
+            // A close drops an open still running, so its late CompleteOpen does not count here.
+            isOpening = false;
             isClosing = true;
             isFinished = false;
             StartClose(direction);

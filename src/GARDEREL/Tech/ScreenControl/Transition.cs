@@ -81,12 +81,12 @@ namespace GARDEREL.Tech.ScreenControl
             bool openCheck = CheckListConflicts(open, newClose);
 
             // Pruning may empty a list, so progress is re-checked; otherwise the transition would
-            // wait for screens another transition now owns.
+            // wait for screens another transition now owns. The opens count only once every close
+            // is done; an emptied close list starts the opening, which checks them itself.
             if(closeCheck){
                 CheckAllClosed();
             }
-
-            if(openCheck){
+            else if(openCheck && (close == null || close.Count == 0)){
                 CheckAllOpened();
             }
         }

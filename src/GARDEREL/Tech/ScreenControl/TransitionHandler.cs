@@ -80,14 +80,16 @@ namespace GARDEREL.Tech.ScreenControl
         private void CheckConflicts(List<ScreenBase> open, List<ScreenBase> close){
             if(transitions == null) { return; }
 
-            for(int i = 0; i < transitions.Count; i++){
-                transitions[i].CheckTransitionConflicts(open, close);
+            // The loop iterates a copy because a transition emptied here completes and leaves the
+            // list mid-loop.
+            List<Transition> checking = new List<Transition>(transitions);
+            for(int i = 0; i < checking.Count; i++){
+                checking[i].CheckTransitionConflicts(open, close);
             }
         }
 
         private void TransitionCompleted(Transition transition){
-            // Removal happens during a callback; CheckConflicts iterating transitions could be
-            // disturbed if a completion fires inside that loop.
+            // Removal happens during a callback, so CheckConflicts iterates a copy of transitions.
             transitions.Remove(transition);
         }
 
