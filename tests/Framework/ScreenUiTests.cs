@@ -21,7 +21,7 @@ namespace Tests.Framework
             var assets = new GameObject("Assets");
             assets.SetActive(false);
             GameObject prefab = Child("Button", assets.transform);
-            prefab.AddComponent<RectTransform>();
+            prefab.AddComponent<RectTransform>().sizeDelta = new Vector2(200, 60);
             GameObject face = Child("Face", prefab.transform);
             face.AddComponent<RectTransform>();
             dialog.ButtonPrefab = prefab.AddComponent<ScreenDialogButton>();
@@ -62,6 +62,8 @@ namespace Tests.Framework
             Assert.Equal("Your progress is lost.", dialog.TextBody.text);
             Transform row = dialog.ButtonParent;
             Assert.Equal("No", row.GetChild(1).GetComponent<ScreenDialogButton>().ButtonText.text);
+            // with MaxSize left at 0, the button's face fills the button
+            Assert.Equal(new Vector2(200, 60), row.GetChild(1).GetChild(0).GetComponent<RectTransform>().sizeDelta);
             Click(row.GetChild(1));
             Assert.Equal("no", chosen);
             Assert.False(dialog.IsOpen);
@@ -88,6 +90,7 @@ namespace Tests.Framework
             var open = Nav(second, NavigationType.openTarget);
             open.Target = dialog;
             var next = Nav(first, NavigationType.next);
+            var last = Nav(second, NavigationType.next);
             var back = Nav(second, NavigationType.previous);
             var globalBack = Nav(second, NavigationType.previous, PreviousNavigationType.global);
             var dialogBack = Nav(dialog, NavigationType.previous, PreviousNavigationType.targetLayer);
@@ -114,6 +117,11 @@ namespace Tests.Framework
             Click(next);
             Click(globalBack);
             Assert.True(first.IsOpen && !second.IsOpen);
+
+            // the last screen of its layer has no next, so its next button opens nothing
+            Click(next);
+            Click(last);
+            Assert.True(second.IsOpen);
         }
 
         [Fact]

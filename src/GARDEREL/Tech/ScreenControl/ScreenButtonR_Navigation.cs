@@ -32,10 +32,13 @@ namespace GARDEREL.Tech.ScreenControl
                 }
                 break;
 
-                // GetNextScreen returns null when no later sibling shares the layer, so this line
-                // would then throw.
+                // GetNextScreen returns null when no later sibling shares the layer; then nothing
+                // opens.
                 case NavigationType.next:{
-                    GetNextScreen().Open();
+                    ScreenBase next = GetNextScreen();
+                    if(next != null){
+                        next.Open();
+                    }
                 }
                 break;
 

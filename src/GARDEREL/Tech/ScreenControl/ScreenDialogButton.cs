@@ -57,8 +57,9 @@ namespace GARDEREL.Tech.ScreenControl {
         private Vector2 mySize;
 
         /// <summary>
-        /// Clamps the first child's size to MaxSize whenever this object's size changes. For
-        /// example, a size of (300, 80) with MaxSize (200, 100) gives (200, 80).
+        /// Clamps the first child's size to MaxSize, on each axis where it is above 0, whenever
+        /// this object's size changes. For example, a size of (300, 80) with MaxSize (200, 100)
+        /// gives (200, 80).
         /// </summary>
         private void CheckSize() {
 
@@ -78,8 +79,8 @@ namespace GARDEREL.Tech.ScreenControl {
                 Vector2 v2 = buttonTransform.sizeDelta;
                 Vector2 size = myTransform.sizeDelta;
 
-                v2.x = Mathf.Min(size.x, MaxSize.x);
-                v2.y = Mathf.Min(myTransform.sizeDelta.y, MaxSize.y);
+                v2.x = MaxSize.x > 0 ? Mathf.Min(size.x, MaxSize.x) : size.x;
+                v2.y = MaxSize.y > 0 ? Mathf.Min(myTransform.sizeDelta.y, MaxSize.y) : myTransform.sizeDelta.y;
 
                 buttonTransform.sizeDelta = v2;
 
