@@ -83,6 +83,16 @@ namespace Tests.Framework
             images.CurrentGroup = ImagesWithKeysScriptableObject.FIRST_GROUP_NAME;
             Assert.Equal(new[] { "TEXTS KEYS", "IMAGES KEYS", "IMAGES KEYS" }, warnings);
             Assert.Null(images.GetModelUsingKey("menu.other"));
+
+            // loaded in the editor outside play mode, local values stay as they were set
+            Application.isEditor = true;
+            Application.isPlaying = false;
+            var logo = new Sprite { name = "logo" };
+            GARDEREL_Image edited = Make<GARDEREL_Image>(i => { i.UseLocalValuesNotKeys = true; i.sprite = logo; i.color = Red; });
+            GARDEREL_Text title = Make<GARDEREL_Text>(t => { t.UseLocalValuesNotKeys = true; t.text = "Welcome"; t.color = Red; });
+            Frames(1);
+            Assert.Same(logo, edited.sprite);
+            Assert.Equal((Red, "Welcome", Red), (edited.color, title.text, title.color));
         }
     }
 }

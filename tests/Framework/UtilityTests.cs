@@ -50,6 +50,7 @@ namespace Tests.Framework
         {
             Assert.Equal("a really l", "a really long text".Truncate(10));
             Assert.Equal("Ann has 007 points {Missing}!", new Player().ToString("{Name} has {Score:D3} points {Missing}!"));
+            Assert.Equal("[] has 7", new Player { Name = null }.ToString("[{Name}] has {Score}"));
             Assert.Equal(new Color(1, 1, 1, 0.5f), Color.white.WithA(0.5f));
             Assert.Equal(150f, 5f.LinearRemap(0, 10, 100, 200));
             Assert.Equal("02:05", 125.7f.TimeString());

@@ -30,9 +30,9 @@ namespace GARDEREL.Utility.Customisation
 
         private void Awake()
         {
-            // Only in the editor outside play mode. The placeholder applies first, then the keyed
-            // entry overrides it unless local values are used.
-            if (Application.isEditor && !Application.isPlaying)
+            // Only in the editor outside play mode, and not with local values, which stay as set.
+            // The placeholder applies first, then the keyed entry overrides it.
+            if (Application.isEditor && !Application.isPlaying && !UseLocalValuesNotKeys)
             {
                 CacheScriptableObject();
 

@@ -92,7 +92,11 @@ namespace GARDEREL.Utility.GeneralUtility
                 if (retrievedType != null) //Cool, we found something
                 {
                     string result = string.Empty;
-                    if (toFormat == string.Empty) //no format info
+                    if (retrievedObject == null) //a null value, such as an unset string, is written empty
+                    {
+                        result = string.Empty;
+                    }
+                    else if (toFormat == string.Empty) //no format info
                     {
                         result = retrievedType.InvokeMember("ToString",
                           BindingFlags.IgnoreCase | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod,
