@@ -284,8 +284,7 @@ public class GameManager : MonoBehaviour
         // still be empty.
         if (chosenLocation.Equals(string.Empty))
         {
-            string text = LocationField.text;
-            chosenLocation = text;
+            chosenLocation = LocationField.text;
             LocationField.text = string.Empty;
         }
 
@@ -548,17 +547,16 @@ public class GameManager : MonoBehaviour
                 // Only new names get a row, so repeated lobby updates do not duplicate players.
                 if (!joinedUsers.ContainsKey(username))
                 {
-                    GameObject temp = Instantiate(PrefabPlayer, PlayersParent.transform);
-                    lobbyPlayersList.Add(temp);
-                    temp.GetComponentInChildren<Text>().text = "Wachten op " + username;
-                    joinedUsers.Add(username, temp);
+                    GameObject playerRow = Instantiate(PrefabPlayer, PlayersParent.transform);
+                    lobbyPlayersList.Add(playerRow);
+                    playerRow.GetComponentInChildren<Text>().text = "Wachten op " + username;
+                    joinedUsers.Add(username, playerRow);
                     // The container height is rebuilt from the child count; with a 70 px row this
                     // gives 100 px per child, so 3 children give 300.
-                    float height = temp.GetComponent<RectTransform>().rect.height + 30f;
+                    float height = playerRow.GetComponent<RectTransform>().rect.height + 30f;
 
-                    int childs = PlayersParent.transform.childCount;
-                    float height1 = height * childs;
-                    PlayersParent.GetComponent<RectTransform>().sizeDelta = new Vector2(0, height1);
+                    int rowCount = PlayersParent.transform.childCount;
+                    PlayersParent.GetComponent<RectTransform>().sizeDelta = new Vector2(0, height * rowCount);
 
                     // joinedUsers includes the host, so totalPlayers is members plus one, matching
                     // readyPlayers starting at 1.

@@ -16,11 +16,10 @@ public class GameTimer : MonoBehaviour {
                 timer = 0;
                 PuzzleManager.instance.TimerExpired();
             }
-            // Despite the name, this holds whole seconds left. For example, 125.7 floors to 125
-            // and shows as 02:05.
-            float millis = Mathf.Floor(timer);            
-            string minutes = Mathf.Clamp(Mathf.Floor(millis/60), 0, 60).ToString("00");
-            string seconds = Mathf.Clamp(millis%60, 0, 60).ToString("00");
+            // The whole seconds left. For example, 125.7 floors to 125 and shows as 02:05.
+            float wholeSeconds = Mathf.Floor(timer);            
+            string minutes = Mathf.Clamp(Mathf.Floor(wholeSeconds/60), 0, 60).ToString("00");
+            string seconds = Mathf.Clamp(wholeSeconds%60, 0, 60).ToString("00");
             txtTimer.text = minutes + ":" + seconds;
           }
     }

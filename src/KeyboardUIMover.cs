@@ -15,7 +15,7 @@ public class KeyboardUIMover : MonoBehaviour {
 	private float keyboardHeight;
 	private float previousKeyboardHeight;
 	private float margin;
-	private float orriginalPosition;
+	private float originalPosition;
 	private bool hasFocus;
 
 	[Header("For partial move")]
@@ -26,7 +26,7 @@ public class KeyboardUIMover : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Captured once, and every move back returns to this y.
-		orriginalPosition = RectToMove.anchoredPosition.y;
+		originalPosition = RectToMove.anchoredPosition.y;
 	}
 
 	void FixedUpdate() {
@@ -69,7 +69,7 @@ public class KeyboardUIMover : MonoBehaviour {
 		if(hasFocus && GetKeyboardHeight() == 0) {
 			Debug.Log("--- Moving back ---");
 			hasFocus = false;
-			RectToMove.DOAnchorPosY(orriginalPosition, 0.3f, true);
+			RectToMove.DOAnchorPosY(originalPosition, 0.3f, true);
 			if(PartialMove) {
 				Background.SetActive(false);
 				Fade.SetActive(false);

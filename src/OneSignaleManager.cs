@@ -7,20 +7,20 @@ public class OneSignaleManager : MonoBehaviour
     /// <summary>
     /// Static delegate so the handler is created once and kept across scene loads.
     /// </summary>
-    static OneSignal.NotificationOpened em = null;
+    static OneSignal.NotificationOpened notificationOpenedHandler = null;
 
     public void Start()
     {
         var builder = OneSignal.StartInit(appId);
 
-        if (em == null)
+        if (notificationOpenedHandler == null)
         {
-            em = HandleNotificationOpened;
+            notificationOpenedHandler = HandleNotificationOpened;
         }
 
         // The handler must be registered before EndInit, or notifications opened at launch are
         // missed.
-        builder.HandleNotificationOpened(em).EndInit();
+        builder.HandleNotificationOpened(notificationOpenedHandler).EndInit();
 
         var status = OneSignal.GetPermissionSubscriptionState();
         // The id may still be null right after init; Update keeps copying it until it is set.

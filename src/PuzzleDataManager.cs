@@ -12,7 +12,7 @@ public class PuzzleDataManager : MonoBehaviour
 
 	private PuzzleDataWrapper data;
     public bool PlayAllForceFirstPuzzles;
-    private bool memberFirstForce;
+    private bool initialUseFirstForce;
 	public PuzzleData CurrentPuzzle;
 	private PuzzleCategory CurrentCategory;
 	private PuzzleDataWrapper dataCopy;
@@ -25,7 +25,7 @@ public class PuzzleDataManager : MonoBehaviour
 		// This is a singleton, so the last instance to wake replaces any earlier one.
 		instance = this;
         // Kept so Reset can restore the first-force setting after GetCategory has cleared it.
-        memberFirstForce = useFirstForce;
+        initialUseFirstForce = useFirstForce;
     }
 	void Start()
 	{
@@ -169,8 +169,8 @@ public class PuzzleDataManager : MonoBehaviour
 				if(pieceAmountAvailable)
 				{
 					Dictionary<string, string> data = new Dictionary<string, string>();
-					data.Add("catId", ""+CurrentCategory.CategoryID);
-					data.Add("puzzleId", ""+CurrentPuzzle.Name);
+					data.Add("catId", CurrentCategory.CategoryID);
+					data.Add("puzzleId", CurrentPuzzle.Name);
 					data.Add("groupId", UserManager.instance.user.userGroupId);
 					SocketManager.instance.SendEvent(Events.SetPuzzleID, data);
 				}
@@ -183,8 +183,8 @@ public class PuzzleDataManager : MonoBehaviour
 			else
 			{
 				Dictionary<string, string> data = new Dictionary<string, string>();
-				data.Add("catId", ""+CurrentCategory.CategoryID);
-				data.Add("puzzleId", ""+CurrentPuzzle.Name);
+				data.Add("catId", CurrentCategory.CategoryID);
+				data.Add("puzzleId", CurrentPuzzle.Name);
 				data.Add("groupId", UserManager.instance.user.userGroupId);
 				SocketManager.instance.SendEvent(Events.SetPuzzleID, data);
 			}
@@ -222,23 +222,23 @@ public class PuzzleDataManager : MonoBehaviour
 				return null;
 			}
 
-			PuzzleCategory _cat = dataCopy.PuzzleCategories[index];
-			LastCategorie = _cat.CategoryID;
+			PuzzleCategory category = dataCopy.PuzzleCategories[index];
+			LastCategorie = category.CategoryID;
 
             if (!PlayAllForceFirstPuzzles)
             {
                 // Unless every forced puzzle must be played, the forced category is used once and
                 // then removed from the copy.
                 useFirstForce = false;
-                dataCopy.PuzzleCategories.Remove(_cat);
+                dataCopy.PuzzleCategories.Remove(category);
             }
 
-			if(_cat.PuzzledataList.Count == 0)
+			if(category.PuzzledataList.Count == 0)
 			{
 				useFirstForce = false;
 				return null;
 			}
-			return _cat;
+			return category;
 		}
 		else
 		{
@@ -266,6 +266,6 @@ public class PuzzleDataManager : MonoBehaviour
     public void Reset()
     {
 		LastCategorie = string.Empty;
-		useFirstForce = memberFirstForce;
+		useFirstForce = initialUseFirstForce;
     }
 }

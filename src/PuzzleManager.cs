@@ -397,18 +397,18 @@ public class PuzzleManager : MonoBehaviour
             if (amount > 0)
             {
                 // this generates a new number between the count of the puzzle text list.
-                int num = Random.Range(0, amount);
+                int textIndex = Random.Range(0, amount);
 
                 // this checks if the puzzle has an image so the small puzzle text component cna be used.
                 if (PuzzleDataManager.instance.CurrentPuzzle.HasImage)
                 {
                     // this sets the small text to the text of the text list.
-                    PuzzleTextSmall.text = PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList[num].Text;
+                    PuzzleTextSmall.text = PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList[textIndex].Text;
                 }
                 else
                 {
                     // this sets the puzzle text to the text of the textlist.
-                    PuzzleText.text = PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList[num].Text;
+                    PuzzleText.text = PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList[textIndex].Text;
                 }
             }
         }
@@ -457,18 +457,18 @@ public class PuzzleManager : MonoBehaviour
                 if (randomMatchingIDs.Count > 0)
                 {
                     // this generates a new random integer between the count of the list.
-                    int num = Random.Range(0, randomMatchingIDs.Count);
+                    int textIndex = Random.Range(0, randomMatchingIDs.Count);
 
                     // this checks if the puzzle has an image so the small puzzle text component cna be used.
                     if (PuzzleDataManager.instance.CurrentPuzzle.HasImage)
                     {
                         // this sets the small text to the text of the text list.
-                        PuzzleTextSmall.text = PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList[randomMatchingIDs[num]].Text;
+                        PuzzleTextSmall.text = PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList[randomMatchingIDs[textIndex]].Text;
                     }
                     else
                     {
                         // this sets the puzzle text to the text of the textlist.
-                        PuzzleText.text = PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList[randomMatchingIDs[num]].Text;
+                        PuzzleText.text = PuzzleDataManager.instance.CurrentPuzzle.PuzzleTextList[randomMatchingIDs[textIndex]].Text;
                     }
                 }
             }

@@ -49,16 +49,16 @@ public class SampleWebView : MonoBehaviour
 			}
 		);
 
-        Vector3[] v = new Vector3[4];
-        Panel.GetWorldCorners(v);
+        Vector3[] corners = new Vector3[4];
+        Panel.GetWorldCorners(corners);
 
         // Corners run bottom-left, top-left, top-right, bottom-right, and margins are measured
         // from the screen edges. A panel from x 100 to 980 on a 1080-wide screen gives left 100
         // and right 100.
-        int left = (int) v[0].x;
-        int right = Screen.width - ((int) v[2].x);
-        int top = Screen.height - ((int) v[2].y);
-        int bottom = (int) v[0].y;
+        int left = (int) corners[0].x;
+        int right = Screen.width - ((int) corners[2].x);
+        int top = Screen.height - ((int) corners[2].y);
+        int bottom = (int) corners[0].y;
 
         if (DebugText != null)
         {
