@@ -96,7 +96,7 @@ public class ContentManager : MonoBehaviour {
 			AssetBundle bundle = DownloadHandlerAssetBundle.GetContent(request);
 			assetBundles.Add(bundle);
 			var loadedAssets = bundle.LoadAllAssets();
-			assets.AddRange(bundle.LoadAllAssets());
+			assets.AddRange(loadedAssets);
 			switch ( bundle.name ) {
 				case "lookbundle":
 					Debug.Log("rip lookbundle");
@@ -141,7 +141,7 @@ public class ContentManager : MonoBehaviour {
 					if( dirToSave != string.Empty ) {
 						Debug.Log("DirToSave: " + dirToSave);
 						if(!Directory.Exists(dirToSave)) {
-							DirectoryInfo dir = Directory.CreateDirectory(dirToSave);
+							Directory.CreateDirectory(dirToSave);
 						}
 					}
 

@@ -2,11 +2,6 @@ using UnityEngine;
 
 public class DoneExample : MonoBehaviour
 {
-    public DoneExample()
-    {
-
-    }
-
     /// <summary>
     /// Takes no arguments, so it can be bound as a parameterless completion callback.
     /// </summary>

@@ -8,11 +8,6 @@ public class MoveAnimatedObject : MonoBehaviour
 
     private int index = 0;
 
-    public MoveAnimatedObject()
-    {
-
-    }
-
     /// <summary>
     /// The index only grows, so call this at most MoveLocations.Count times.
     /// </summary>

@@ -1,4 +1,5 @@
 using GARDEREL.Tech.ScreenControl;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -236,7 +237,7 @@ public class ScreenManager : MonoBehaviour
         if(UserManager.instance.user.userGroupId != string.Empty)
         {
             // this makes any empty dictionairy
-            var data = new System.Collections.Generic.Dictionary<string, string>();
+            var data = new Dictionary<string, string>();
 
             // this adds the user ID as the key.
             data.Add(
@@ -273,7 +274,7 @@ public class ScreenManager : MonoBehaviour
     public void OpenParticipateScreen()
     {
         // this creates a new empty dictionairy.
-        var data = new System.Collections.Generic.Dictionary<string, string>();
+        var data = new Dictionary<string, string>();
 
         // this adds the group id to the dictionairy.
         data.Add(

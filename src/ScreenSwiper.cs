@@ -16,14 +16,14 @@ public class ScreenSwiper : MonoBehaviour
 
             if (touch.phase == TouchPhase.Began)
             {
-                firstPressPos = new Vector2(touch.position.x, touch.position.y);
+                firstPressPos = touch.position;
             }
 
             if (touch.phase == TouchPhase.Ended)
             {
-                secondPressPos = new Vector2(touch.position.x, touch.position.y);
+                secondPressPos = touch.position;
 
-                currentSwipe = new Vector3(secondPressPos.x - firstPressPos.x, secondPressPos.y - firstPressPos.y);
+                currentSwipe = secondPressPos - firstPressPos;
                 // After normalizing, the y bounds of ±0.5 keep a swipe within 30 degrees of
                 // horizontal.
                 currentSwipe.Normalize();

@@ -63,10 +63,10 @@ public class UserData
 
 	public void Load()
 	{
-		userId = (PlayerPrefs.GetString("UserId", string.Empty)).Replace("\"", string.Empty);
+		userId = PlayerPrefs.GetString("UserId", string.Empty).Replace("\"", string.Empty);
 		userName = PlayerPrefs.GetString("Username", string.Empty);
-		userGroupName = (PlayerPrefs.GetString("UserGroupName", string.Empty)).Replace("\"", string.Empty);
-		userGroupId = (PlayerPrefs.GetString("UserGroupId", string.Empty)).Replace("\"", string.Empty);
+		userGroupName = PlayerPrefs.GetString("UserGroupName", string.Empty).Replace("\"", string.Empty);
+		userGroupId = PlayerPrefs.GetString("UserGroupId", string.Empty).Replace("\"", string.Empty);
 		oneSignalId = PlayerPrefs.GetString("OneSignaleId", string.Empty);
 		// Stored as "True" or "False", which bool.Parse accepts. When nothing is stored it
 		// defaults to true, and any other string throws.
