@@ -80,7 +80,7 @@ namespace GARDEREL.Tech.ScreenControl {
                 Vector2 size = myTransform.sizeDelta;
 
                 v2.x = MaxSize.x > 0 ? Mathf.Min(size.x, MaxSize.x) : size.x;
-                v2.y = MaxSize.y > 0 ? Mathf.Min(myTransform.sizeDelta.y, MaxSize.y) : myTransform.sizeDelta.y;
+                v2.y = MaxSize.y > 0 ? Mathf.Min(size.y, MaxSize.y) : size.y;
 
                 buttonTransform.sizeDelta = v2;
 

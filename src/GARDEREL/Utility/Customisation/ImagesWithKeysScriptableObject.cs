@@ -38,7 +38,6 @@ namespace GARDEREL.Utility.Customisation
         public void LoadAllComponents()
         {
             _allGARDERELImages = FindObjectsOfType<GARDEREL_Image>();
-            int length = _allGARDERELImages == null ? -1 : _allGARDERELImages.Length;
         }
 
         /// <summary>
@@ -192,7 +191,6 @@ namespace GARDEREL.Utility.Customisation
                 var comp = _allGARDERELImages[i];
                 if (comp != null && !comp.UseLocalValuesNotKeys)
                 {
-                    var model = GetModelUsingKey(comp.Key);
                     // Only the last cached element gets the refocus request, so it is made once
                     // per update.
                     if (refocusUpdate && i == _allGARDERELImages.Length - 1)

@@ -39,7 +39,6 @@ namespace GARDEREL.Utility.Customisation
         public void LoadAllComponents()
         {
             _allGARDERELTexts = FindObjectsOfType<GARDEREL_Text>();
-            int length = _allGARDERELTexts == null ? -1 : _allGARDERELTexts.Length;
         }
 
         /// <summary>

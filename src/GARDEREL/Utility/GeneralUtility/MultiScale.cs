@@ -6,8 +6,6 @@ namespace GARDEREL.Utility.GeneralUtility {
 	public class MultiScaleSize{
 		public float Size;
 
-		public MultiScaleSize(){
-		}
 	}
 
 	public class MultiScale : MonoBehaviour {

@@ -36,8 +36,7 @@ namespace GARDEREL.Utility.Singleton.New {
 			
 			// The first instance wins; a later one destroys its whole GameObject.
 			if(Instance != this as I){
-				I t = this as I;
-				Destroy(t.gameObject);
+				Destroy(gameObject);
 			}
 			
 			if(DontDestroyOnLoad){

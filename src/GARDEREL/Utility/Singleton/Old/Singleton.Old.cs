@@ -30,10 +30,10 @@ namespace GARDEREL.Utility.Singleton.Old {
 			} else {
 				T singleInstance = GameObject.FindObjectOfType<T>();
 				if(singleInstance == null){
-					Transform[] obs = GameObject.FindObjectsOfType<Transform>();
-					for(int i = 0; i < obs.Length; i ++){
-						if(obs[i].parent == null){
-							singleInstance = obs[i].GetComponentInChildren<T>(true);
+					Transform[] transforms = GameObject.FindObjectsOfType<Transform>();
+					for(int i = 0; i < transforms.Length; i ++){
+						if(transforms[i].parent == null){
+							singleInstance = transforms[i].GetComponentInChildren<T>(true);
 							if(singleInstance != null){
 								break;
 							}
@@ -100,7 +100,7 @@ namespace GARDEREL.Utility.Singleton.Old {
 			if(this == Instance){
 				for(int i = 0; i < InitializeObjects.Count; i ++){
 					if(InitializeObjects[i] != null){
-						GameObject newObj = GameObject.Instantiate(InitializeObjects[i]) as GameObject;
+						GameObject newObj = GameObject.Instantiate(InitializeObjects[i]);
 						// Drops the "(Clone)" suffix Unity adds.
 						newObj.name = InitializeObjects[i].name;
 						if(ParentToSelf){
