@@ -203,7 +203,6 @@ namespace GARDEREL.Utility.Customisation
                     {
                         comp.UpdateValue(GetModelUsingKey(comp.Key));
                     }
-                    comp.UpdateValue(GetModelUsingKey(comp.Key));
                 }
             }
         }
